@@ -73,7 +73,7 @@ namespace DM550_NOLCD
         {
             // This blanks the data columns of one channel row. Column 1, which holds the channel
             // number or VFO label, is left untouched.
-            for (int i = 2; i < 16; i++)
+            for (int i = 2; i < 17; i++)
                 listChannel.Items[channo].SubItems[i].Text = "";
         }
         public void DataToPanel(bool flag)
@@ -90,7 +90,7 @@ namespace DM550_NOLCD
                 // the clamping done below does not change bufCFG itself.
                 for (i = 0; i < 4096; i++)
                     cfgTmp[i] = bufCFG[i];
-                for (i = 0; i < 772; i++)
+                for (i = 0; i < 773; i++)
                     fmTmp[i] = bufFM[i];
                 // Every one of the 1024 channel rows is refreshed from the buffer before the
                 // general settings are shown.
@@ -661,6 +661,7 @@ namespace DM550_NOLCD
                 bufCFG[0x0E8] = 0x01;
             else
                 bufCFG[0x0E8] = 0x00;
+            bufCFG[0x0EA] = (byte)cbox6or8.SelectedIndex;
 
             tempLong = (int)numTone.Value;
             bufCFG[0x100] = (byte)(tempLong & 0xff);
