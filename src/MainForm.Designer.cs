@@ -346,14 +346,18 @@ namespace DM550_NOLCD
             list.Columns.Add("", 0);
             foreach (string header in headers)
                 list.Columns.Add(header, header == "No." ? 50 : 80);
+            list.MouseClick += list_MouseClick;
             tab.Controls.Add(list);
             list.BringToFront();
             return list;
         }
 
-        private static T Editor<T>(TabPage tab, T c) where T : Control
+        // A per-cell editor: hidden until a click on its column, done when left or on Enter.
+        private T Editor<T>(TabPage tab, T c) where T : Control
         {
             c.Visible = false;
+            c.Leave += editor_Leave;
+            c.KeyDown += editor_KeyDown;
             tab.Controls.Add(c);
             return c;
         }

@@ -55,23 +55,23 @@ namespace DM550_NOLCD.Tests
 
                 Assert.Equal(13, form.bufCFG[0x0B9]);
                 Assert.Equal(1, form.bufCFG[0x0EA]);
-                Assert.Equal(new byte[] { 0x8D, 0x0E, 0, 0 }, Bytes(form.bufCFG, 0x06A, 4));
-                Assert.Equal(new byte[] { 0xFF, 0x03 }, Bytes(form.bufCFG, 0x08C, 2));
-                Assert.Equal(new byte[] { 0xD6, 0xD0, 0xCE, 0xC4, 0x41, 0x42, 0xFF }, Bytes(form.bufCFG, 0x04C, 7));
+                Assert.Equal(new byte[] { 0x8D, 0x0E, 0, 0 }, Ui.Part(form.bufCFG, 0x06A, 4));
+                Assert.Equal(new byte[] { 0xFF, 0x03 }, Ui.Part(form.bufCFG, 0x08C, 2));
+                Assert.Equal(new byte[] { 0xD6, 0xD0, 0xCE, 0xC4, 0x41, 0x42, 0xFF }, Ui.Part(form.bufCFG, 0x04C, 7));
                 // RX 439.975 MHz = 43997500 = 0x029F593C; D023I = 0x3000 + 0o23; 67.0 Hz = 0x1000 + 670.
-                Assert.Equal(new byte[] { 0x3C, 0x59, 0x9F, 0x02 }, Bytes(form.bufAll, 5, 4));
-                Assert.Equal(new byte[] { 0x13, 0x30, 0x9E, 0x12 }, Bytes(form.bufAll, 13, 4));
+                Assert.Equal(new byte[] { 0x3C, 0x59, 0x9F, 0x02 }, Ui.Part(form.bufAll, 5, 4));
+                Assert.Equal(new byte[] { 0x13, 0x30, 0x9E, 0x12 }, Ui.Part(form.bufAll, 13, 4));
                 Assert.Equal(0x08, form.bufAll[1] & 0x0F);
                 Assert.Equal(0x40 | 42, form.bufAll[2] & 0x7F);
                 Assert.Equal(0x80 | 0x10 | 4, form.bufAll[3] & 0x9F);
                 Assert.Equal(0x40 | 0x20 | 0x08, form.bufAll[4] & 0xFE);
-                Assert.Equal(new byte[] { 0x3C, 0x2B, 0x1A }, Bytes(form.bufAll, 26, 3));
+                Assert.Equal(new byte[] { 0x3C, 0x2B, 0x1A }, Ui.Part(form.bufAll, 26, 3));
                 Assert.Equal((byte)'R', form.bufAll[32]);
                 Assert.Equal(0xFF, form.bufAll[47]);
-                Assert.Equal(new byte[48], Invert(Bytes(form.bufAll, 48, 48)));
-                Assert.Equal(new byte[] { 0xEC, 0x21 }, Bytes(form.bufCFG, 1024 + 13, 2));
+                Assert.Equal(new byte[48], Invert(Ui.Part(form.bufAll, 48, 48)));
+                Assert.Equal(new byte[] { 0xEC, 0x21 }, Ui.Part(form.bufCFG, 1024 + 13, 2));
                 Assert.Equal(5, form.bufCFG[0x20A + 16 * 19 + 15]);
-                Assert.Equal(new byte[] { 0x0F, 0x27 }, Bytes(form.bufFM, 5 + 48 * 15 + 16 + 30, 2));
+                Assert.Equal(new byte[] { 0x0F, 0x27 }, Ui.Part(form.bufFM, 5 + 48 * 15 + 16 + 30, 2));
                 Assert.Equal("", form.listChannel.Items[1].SubItems[16].Text);
 
                 MainForm shown = Ui.NewForm();
@@ -98,12 +98,6 @@ namespace DM550_NOLCD.Tests
             });
         }
 
-        static byte[] Bytes(byte[] buf, int start, int count)
-        {
-            byte[] part = new byte[count];
-            System.Array.Copy(buf, start, part, 0, count);
-            return part;
-        }
 
         static byte[] Invert(byte[] buf)
         {

@@ -64,6 +64,13 @@ namespace DM550_NOLCD.Tests
                 yield return open;
         }
 
+        public static byte[] Part(byte[] buf, int start, int count)
+        {
+            byte[] part = new byte[count];
+            Array.Copy(buf, start, part, 0, count);
+            return part;
+        }
+
         /// <summary>Lets the program's timers and events run until done() or the deadline.</summary>
         public static bool Until(Func<bool> done, int seconds)
         {
