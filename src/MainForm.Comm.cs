@@ -6,6 +6,117 @@ namespace DM550_NOLCD
 {
     public partial class MainForm : Form
     {
+        // Mono never raises DataReceived: there the session timer hands the bytes on.
+        private bool flgMono = Type.GetType("Mono.Runtime") != null;
+        private bool flgTick;   // the session timer's tick runs, perhaps with a message box open
+
+        private void mbtnRead_Click(object sender, EventArgs e)
+        {
+            FormRead.labread.Visible = false;
+            cntProgress = 0;
+            FormRead.ShowDialog(this);
+        }
+
+        private void mbtnWrite_Click(object sender, EventArgs e)
+        {
+            cntProgress = 0;
+            FormWrite.ShowDialog(this);
+        }
+
+        private void btnRead_Click(object sender, EventArgs e)
+        {
+            FormRead.btnRead.Enabled = false;
+            flgComState = 2;
+            cntProgress = 0;
+            TextToBytes(txtOld.Text, bufOld, 0, 12);
+            StartSession();
+        }
+
+        private void btnWrite_Click(object sender, EventArgs e)
+        {
+            FormWrite.btnWrite.Enabled = false;
+            SaveData();
+            flgComState = 3;
+            flgWriteASK = true;
+            flgCloseWrite = true;
+            TextToBytes(txtOld.Text, bufOld, 0, 12);
+            flgChangePW = chboxChangePW.Checked;
+            TextToBytes(txtNew.Text, bufNew, 0, 12);
+            flagFollow = chboxStartPIC.Checked;
+            maxWriteProgress = flagFollow ? 93 : 53;
+            FormWrite.prgWrite.Maximum = maxWriteProgress;
+            cntProgress = 0;
+            StartSession();
+        }
+
+        /// <summary>
+        /// Opens the port named in cboxCom and sends the start command; RevDateOperation takes
+        /// its one-byte answer.
+        /// </summary>
+        private void StartSession()
+        {
+            flgCommCompleted = false;
+            try
+            {
+                Comm.PortName = cboxCom.Text;
+                Comm.Open();
+            }
+            catch
+            {
+                if (flgLanguage == 0)
+                    MessageBox.Show("通信错误！");
+                else if (flgLanguage == 1)
+                    MessageBox.Show("通信錯誤！");
+                else
+                    MessageBox.Show("Communication Error!");
+                return;
+            }
+            if (!flgMono)
+                Comm.DataReceived += new SerialDataReceivedEventHandler(Comm_DataReceived);
+            Comm.DiscardInBuffer();
+            cntRecv = 0;
+            ASKLenth = 1;
+            Comm.Write(bufCmdStart, 0, bufCmdStart.Length);
+            flagSend = true;
+            TimerSend = 0;
+        }
+
+        /// <summary>
+        /// The session's clock: hands received bytes on under Mono, ends a session whose reply
+        /// is 3 s late as the radio's refusal would, and shows the progress.
+        /// </summary>
+        private void timerCom_Tick(object sender, EventArgs e)
+        {
+            if (flgTick)
+                return;
+            flgTick = true;
+            try
+            {
+                if (flgMono && Comm.IsOpen && Comm.BytesToRead > 0)
+                    Comm_DataReceived(Comm, null);
+                if (flagSend && Comm.IsOpen && ++TimerSend > 300)
+                {
+                    flagSend = false;
+                    bufRecv[0] = 0x15;
+                    cntRecv = 1;
+                    RevDateOperation();
+                }
+                if (!Comm.IsOpen)
+                {
+                    FormRead.btnRead.Enabled = true;
+                    FormWrite.btnWrite.Enabled = true;
+                    BtnWritePIC.Enabled = true;
+                }
+                if (FormRead.Visible)
+                    FormRead.prgRead.Value = Math.Min(cntProgress, FormRead.prgRead.Maximum);
+                if (FormWrite.Visible)
+                    FormWrite.prgWrite.Value = Math.Min(cntProgress, maxWriteProgress);
+            }
+            finally
+            {
+                flgTick = false;
+            }
+        }
         /// <summary>
         /// Adds what the port holds to bufRecv, up to ASKLenth bytes, and hands a complete reply
         /// to RevDateOperation.
@@ -38,6 +149,28 @@ namespace DM550_NOLCD
             Comm.Write(bufSend, 0, 0x404);
             flagSend = true;
             TimerSend = 0;
+        }
+    }
+
+    /// <summary>
+    /// The serial port. Mono's SerialPort throws NotImplementedException on
+    /// ReceivedBytesThreshold, which only paces DataReceived, an event Mono never raises: there
+    /// the value is kept and not passed on.
+    /// </summary>
+    public class CommPort : SerialPort
+    {
+        private int cntThreshold = 1;
+
+        public new int ReceivedBytesThreshold
+        {
+            get { return Type.GetType("Mono.Runtime") != null ? cntThreshold : base.ReceivedBytesThreshold; }
+            set
+            {
+                if (Type.GetType("Mono.Runtime") != null)
+                    cntThreshold = value;
+                else
+                    base.ReceivedBytesThreshold = value;
+            }
         }
     }
 }

@@ -27,7 +27,7 @@ namespace DM550_NOLCD
         public Encoding gbk = Encoding.GetEncoding("GBK");
         public Encoding utf8 = Encoding.UTF8;
 
-        public SerialPort Comm;
+        public CommPort Comm;
         public FormRead FormRead;
         public FormWrite FormWrite;
 

@@ -243,11 +243,17 @@ namespace DM550_NOLCD
             Controls.Add(menuMain);
             MainMenuStrip = menuMain;
 
-            Comm = new SerialPort { BaudRate = 115200, DataBits = 8, Parity = Parity.None, StopBits = StopBits.One };
+            Comm = new CommPort { BaudRate = 115200, DataBits = 8, Parity = Parity.None, StopBits = StopBits.One };
             components.Add(Comm);
             FormRead = new FormRead();
             FormWrite = new FormWrite();
             timerCom = new Timer(components) { Interval = 10 };
+            timerCom.Tick += timerCom_Tick;
+            timerCom.Start();
+            mbtnRead.Click += mbtnRead_Click;
+            mbtnWrite.Click += mbtnWrite_Click;
+            FormRead.btnRead.Click += btnRead_Click;
+            FormWrite.btnWrite.Click += btnWrite_Click;
         }
 
         private static string[] SerialPortNames()
