@@ -254,6 +254,8 @@ namespace DM550_NOLCD
             mbtnWrite.Click += mbtnWrite_Click;
             FormRead.btnRead.Click += btnRead_Click;
             FormWrite.btnWrite.Click += btnWrite_Click;
+            btnOpenPIC.Click += btnOpenPIC_Click;
+            BtnWritePIC.Click += BtnWritePIC_Click;
         }
 
         private static string[] SerialPortNames()

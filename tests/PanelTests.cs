@@ -105,5 +105,34 @@ namespace DM550_NOLCD.Tests
                 buf[i] ^= 0xFF;
             return buf;
         }
+
+        [Fact]
+        public void PictureLoadsAsRgb565()
+        {
+            string png = System.IO.Path.GetTempFileName() + ".png";
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(160, 128))
+            {
+                bmp.SetPixel(0, 0, System.Drawing.Color.FromArgb(255, 0, 0));
+                bmp.SetPixel(159, 0, System.Drawing.Color.FromArgb(0, 255, 0));
+                bmp.SetPixel(5, 3, System.Drawing.Color.FromArgb(8, 4, 8));
+                bmp.SetPixel(159, 127, System.Drawing.Color.FromArgb(255, 255, 255));
+                bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            Ui.Run(() =>
+            {
+                MainForm form = Ui.NewForm();
+                form.LoadPIC(png);
+                Assert.Equal(new byte[] { 0x00, 0xF8 }, Ui.Part(form.bufStartPic, 0, 2));
+                Assert.Equal(new byte[] { 0xE0, 0x07 }, Ui.Part(form.bufStartPic, 159 * 2, 2));
+                Assert.Equal(new byte[] { 0x21, 0x08 }, Ui.Part(form.bufStartPic, (3 * 160 + 5) * 2, 2));
+                Assert.Equal(new byte[] { 0xFF, 0xFF }, Ui.Part(form.bufStartPic, 40958, 2));
+                byte[] before = (byte[])form.bufStartPic.Clone();
+                form.LoadPIC(typeof(PanelTests).Assembly.Location);
+                Assert.Equal(new[] { "Data Error!" }, Ui.Messages);
+                Assert.Equal(before, form.bufStartPic);
+                form.Close();
+            });
+            System.IO.File.Delete(png);
+        }
     }
 }

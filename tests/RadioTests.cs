@@ -156,5 +156,25 @@ namespace DM550_NOLCD.Tests
                 form.Close();
             });
         }
+
+        [Fact]
+        public void PictureOnlyWrite()
+        {
+            StartRadio(Path.Combine(root, "stubs", "radio.py"), "--dump " + dump);
+            Ui.Run(() =>
+            {
+                MainForm form = Form(port, "");
+                for (int i = 0; i < form.bufStartPic.Length; i++)
+                    form.bufStartPic[i] = (byte)(i * 7 + i / 1024);
+                form.tabMain.SelectedTab = (TabPage)form.BtnWritePIC.Parent.Parent;
+                form.BtnWritePIC.PerformClick();
+                Assert.True(Ui.Until(() => Ui.Messages.Count > 0 && !form.Comm.IsOpen, 30));
+                Assert.Equal(new[] { "Completed!" }, Ui.Messages);
+                Assert.Equal("40", form.labCntPIC.Text);
+                Assert.True(Ui.Until(() => File.Exists(dump), 5));
+                Assert.Equal(form.bufStartPic, Ui.Part(File.ReadAllBytes(dump), 53 * 1024, 40960));
+                form.Close();
+            });
+        }
     }
 }
