@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -48,7 +49,7 @@ namespace DM550_NOLCD.Tests
 
         static void CloseMessages()
         {
-            foreach (Form open in new List<Form>(Application.OpenForms.Cast()))
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (open is MainForm || open is FormRead || open is FormWrite)
                     continue;
@@ -56,12 +57,6 @@ namespace DM550_NOLCD.Tests
                 Messages.Add(text == null ? open.Text : (string)text.GetValue(open));
                 open.Close();
             }
-        }
-
-        static IEnumerable<Form> Cast(this FormCollection forms)
-        {
-            foreach (Form open in forms)
-                yield return open;
         }
 
         public static byte[] Part(byte[] buf, int start, int count)
