@@ -6,8 +6,6 @@ namespace DM550_NOLCD
 {
     public partial class MainForm : Form
     {
-        // Mono never raises DataReceived: there the session timer hands the bytes on.
-        private bool flgMono = Type.GetType("Mono.Runtime") != null;
         private bool flgTick;   // the session timer's tick runs, perhaps with a message box open
 
         private void mbtnRead_Click(object sender, EventArgs e)
@@ -71,7 +69,7 @@ namespace DM550_NOLCD
                     MessageBox.Show("Communication Error!");
                 return;
             }
-            if (!flgMono)
+            if (!CommPort.flgMono)
                 Comm.DataReceived += new SerialDataReceivedEventHandler(Comm_DataReceived);
             Comm.DiscardInBuffer();
             cntRecv = 0;
@@ -92,7 +90,7 @@ namespace DM550_NOLCD
             flgTick = true;
             try
             {
-                if (flgMono && Comm.IsOpen && Comm.BytesToRead > 0)
+                if (CommPort.flgMono && Comm.IsOpen && Comm.BytesToRead > 0)
                     Comm_DataReceived(Comm, null);
                 if (flagSend && Comm.IsOpen && ++TimerSend > 300)
                 {
@@ -117,6 +115,7 @@ namespace DM550_NOLCD
                 flgTick = false;
             }
         }
+
         /// <summary>
         /// Adds what the port holds to bufRecv, up to ASKLenth bytes, and hands a complete reply
         /// to RevDateOperation.
@@ -159,14 +158,16 @@ namespace DM550_NOLCD
     /// </summary>
     public class CommPort : SerialPort
     {
+        // Mono never raises DataReceived: there the session timer hands the bytes on.
+        public static readonly bool flgMono = Type.GetType("Mono.Runtime") != null;
         private int cntThreshold = 1;
 
         public new int ReceivedBytesThreshold
         {
-            get { return Type.GetType("Mono.Runtime") != null ? cntThreshold : base.ReceivedBytesThreshold; }
+            get { return flgMono ? cntThreshold : base.ReceivedBytesThreshold; }
             set
             {
-                if (Type.GetType("Mono.Runtime") != null)
+                if (flgMono)
                     cntThreshold = value;
                 else
                     base.ReceivedBytesThreshold = value;

@@ -83,8 +83,9 @@ namespace DM550_NOLCD
                 ClearCHRow(row.Index);
             else
             {
+                int freq = TextToFreq(text);
                 if (ctlEdit == txtRxFreq || ctlEdit == txtTxFreq)
-                    text = TextToFreq(text) < 0 ? null : FreqToText(TextToFreq(text));
+                    text = freq < 0 ? null : FreqToText(freq);
                 if (text != null && ctlEdit == txtRxFreq && row.SubItems[2].Text == "")
                 {
                     for (int i = 0; i < chEditors.Length; i++)
