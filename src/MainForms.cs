@@ -96,8 +96,8 @@ namespace DM550_NOLCD
                             {
                                 #region  数据解包
                                 // Bytes 3 to 14 of block 0x0008 hold the 12-byte password,
-                                // compared with bufOld. Typing "707070" in txtOld skips the check.
-                                if (!ArrayCompare(bufOld, 0, bufRecv, 3, 12) && txtOld.Text != "707070")
+                                // compared with bufOld.
+                                if (!ArrayCompare(bufOld, 0, bufRecv, 3, 12))
                                 {
                                     Comm.Write(bufCmdEnd, 0, bufCmdEnd.Length);
                                     this.Invoke(new EventHandler(delegate
@@ -412,9 +412,8 @@ namespace DM550_NOLCD
                             else if (bufRecv[1] == 0x00 && bufRecv[2] == 0x08)
                             {
                                 #region  密码校验，数据合成
-                                // Same password rule as reading: the 12 bytes must match bufOld
-                                // unless the override text is entered.
-                                if (!ArrayCompare(bufOld, 0, bufRecv, 3, 12) && txtOld.Text != "707070")
+                                // Same password rule as reading: the 12 bytes must match bufOld.
+                                if (!ArrayCompare(bufOld, 0, bufRecv, 3, 12))
                                 {
                                     Comm.DataReceived -= new SerialDataReceivedEventHandler(Comm_DataReceived);
                                     Comm.Write(bufCmdEnd, 0, bufCmdEnd.Length);

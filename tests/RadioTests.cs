@@ -127,6 +127,11 @@ namespace DM550_NOLCD.Tests
                 Assert.Equal(new[] { "Password Error!" }, Ui.Messages);
                 Assert.Equal(2, form.cboxTalkaround.SelectedIndex);
                 Assert.True(form.FormRead.btnRead.Enabled);
+                form.txtOld.Text = "707070";
+                Read(form);
+                Assert.Equal(new[] { "Password Error!" }, Ui.Messages);
+                Write(form);
+                Assert.Equal(new[] { "Password Error!" }, Ui.Messages);
                 form.txtOld.Text = "99";
                 Read(form);
                 Assert.Equal(new[] { "Completed" }, Ui.Messages);
