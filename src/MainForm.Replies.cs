@@ -76,7 +76,7 @@ namespace DM550_NOLCD
                         {
                             // Byte 1027 must equal the sum of bytes 0 to 1026; on a mismatch the
                             // whole read is abandoned rather than retried.
-                            if (!(bufRecv[1027] == ArraySum(bufRecv, 0, 1027)))
+                            if (bufRecv[1027] != ArraySum(bufRecv, 0, 1027))
                             {
                                 Comm.Write(bufCmdEnd, 0, bufCmdEnd.Length);
                                 this.Invoke(new EventHandler(delegate
@@ -379,7 +379,7 @@ namespace DM550_NOLCD
                         cntRecv = 0;
                         {
                             // The checksum rule is the same as when reading.
-                            if (!(bufRecv[1027] == ArraySum(bufRecv, 0, 1027)))//位置按写频的来
+                            if (bufRecv[1027] != ArraySum(bufRecv, 0, 1027))//位置按写频的来
                             {
                                 Comm.Write(bufCmdEnd, 0, bufCmdEnd.Length);
                                 this.Invoke(new EventHandler(delegate

@@ -130,7 +130,7 @@ namespace DM550_NOLCD
                     chboxStartPIC.CheckState = CheckState.Unchecked;
                 else
                     chboxStartPIC.CheckState = CheckState.Checked;
-                cboxTProtect.SelectedIndex = (int)cfgTmp[0x011];
+                cboxTProtect.SelectedIndex = cfgTmp[0x011];
                 if (cfgTmp[0x013] == 0)
                     chboxStartBeep.CheckState = CheckState.Unchecked;
                 else
@@ -177,18 +177,18 @@ namespace DM550_NOLCD
                 dataTemp = dataTemp.Replace("\0", "");
                 txtName.Text = dataTemp;
 
-                cboxVoicePrompt.SelectedIndex = (int)cfgTmp[0x05C];
-                cboxKeyBeep.SelectedIndex = (int)cfgTmp[0x05D];
-                cboxKeyLock.SelectedIndex = (int)cfgTmp[0x05E];
-                cboxLockTimer.SelectedIndex = (int)cfgTmp[0x05F];
+                cboxVoicePrompt.SelectedIndex = cfgTmp[0x05C];
+                cboxKeyBeep.SelectedIndex = cfgTmp[0x05D];
+                cboxKeyLock.SelectedIndex = cfgTmp[0x05E];
+                cboxLockTimer.SelectedIndex = cfgTmp[0x05F];
 
-                cboxLEDTimer.SelectedIndex = (int)cfgTmp[0x062];
-                cboxSaveMode.SelectedIndex = (int)cfgTmp[0x063];
-                cboxSaveStart.SelectedIndex = (int)cfgTmp[0x064];
-                cboxMenuTimer.SelectedIndex = (int)cfgTmp[0x065];
-                cboxDW.SelectedIndex = (int)cfgTmp[0x066];
-                cboxTalkaround.SelectedIndex = (int)cfgTmp[0x067];
-                cboxAlarmType.SelectedIndex = (int)cfgTmp[0x068];
+                cboxLEDTimer.SelectedIndex = cfgTmp[0x062];
+                cboxSaveMode.SelectedIndex = cfgTmp[0x063];
+                cboxSaveStart.SelectedIndex = cfgTmp[0x064];
+                cboxMenuTimer.SelectedIndex = cfgTmp[0x065];
+                cboxDW.SelectedIndex = cfgTmp[0x066];
+                cboxTalkaround.SelectedIndex = cfgTmp[0x067];
+                cboxAlarmType.SelectedIndex = cfgTmp[0x068];
                 if (cfgTmp[0x069] == 0)
                     chboxAPO.CheckState = CheckState.Unchecked;
                 else
@@ -202,16 +202,16 @@ namespace DM550_NOLCD
                 tempLong += cfgTmp[0x06B];
                 tempLong <<= 8;
                 tempLong += cfgTmp[0x06A];
-                numHour.Value = tempLong / (3600);
-                numMinute.Value = (tempLong % (3600)) / 60;
+                numHour.Value = tempLong / 3600;
+                numMinute.Value = (tempLong % 3600) / 60;
                 numSecond.Value = tempLong % 60;
 
-                cboxTXPri.SelectedIndex = (int)cfgTmp[0x07E];
-                cboxMainPTT.SelectedIndex = (int)cfgTmp[0x07F];
-                cboxStep.SelectedIndex = (int)cfgTmp[0x080];
-                cboxMainRange.SelectedIndex = (int)cfgTmp[0x083];
-                cboxWorkModeA.SelectedIndex = (int)cfgTmp[0x084];
-                cboxDisModeA.SelectedIndex = (int)cfgTmp[0x085];
+                cboxTXPri.SelectedIndex = cfgTmp[0x07E];
+                cboxMainPTT.SelectedIndex = cfgTmp[0x07F];
+                cboxStep.SelectedIndex = cfgTmp[0x080];
+                cboxMainRange.SelectedIndex = cfgTmp[0x083];
+                cboxWorkModeA.SelectedIndex = cfgTmp[0x084];
+                cboxDisModeA.SelectedIndex = cfgTmp[0x085];
 
                 tempLong = cfgTmp[0x088];
                 tempLong = tempLong << 8;
@@ -220,15 +220,15 @@ namespace DM550_NOLCD
                 // appears as channel 1.
                 numCHA.Value = tempLong + 1;
 
-                cboxWorkModeB.SelectedIndex = (int)cfgTmp[0x089];
-                cboxDisModeB.SelectedIndex = (int)cfgTmp[0x08A];
+                cboxWorkModeB.SelectedIndex = cfgTmp[0x089];
+                cboxDisModeB.SelectedIndex = cfgTmp[0x08A];
 
                 tempLong = cfgTmp[0x08D];
                 tempLong = tempLong << 8;
                 tempLong = tempLong + cfgTmp[0x08C];
                 numCHB.Value = tempLong + 1;
 
-                cboxLock1.SelectedIndex = (int)cfgTmp[0x08E];
+                cboxLock1.SelectedIndex = cfgTmp[0x08E];
 
                 tempLong = cfgTmp[0x090];
                 tempLong = tempLong << 8;
@@ -240,7 +240,7 @@ namespace DM550_NOLCD
                 tempLong = tempLong + cfgTmp[0x091];
                 numEnd1.Value = tempLong;
 
-                cboxLock2.SelectedIndex = (int)cfgTmp[0x093];
+                cboxLock2.SelectedIndex = cfgTmp[0x093];
 
                 tempLong = cfgTmp[0x095];
                 tempLong = tempLong << 8;
@@ -252,7 +252,7 @@ namespace DM550_NOLCD
                 tempLong = tempLong + cfgTmp[0x096];
                 numEnd2.Value = tempLong;
 
-                cboxLock3.SelectedIndex = (int)cfgTmp[0x098];
+                cboxLock3.SelectedIndex = cfgTmp[0x098];
 
                 tempLong = cfgTmp[0x09A];
                 tempLong = tempLong << 8;
@@ -264,7 +264,7 @@ namespace DM550_NOLCD
                 tempLong = tempLong + cfgTmp[0x09B];
                 numEnd3.Value = tempLong;
 
-                cboxLock4.SelectedIndex = (int)cfgTmp[0x09D];
+                cboxLock4.SelectedIndex = cfgTmp[0x09D];
 
                 tempLong = cfgTmp[0x09F];
                 tempLong = tempLong << 8;
@@ -276,10 +276,10 @@ namespace DM550_NOLCD
                 tempLong = tempLong + cfgTmp[0x0A0];
                 numEnd4.Value = tempLong;
 
-                cboxScanDir.SelectedIndex = (int)cfgTmp[0x0A2];
-                cboxScanMode.SelectedIndex = (int)cfgTmp[0x0A3];
-                cboxScanReturn.SelectedIndex = (int)cfgTmp[0x0A4];
-                cboxScanDwell.SelectedIndex = (int)cfgTmp[0x0A5];
+                cboxScanDir.SelectedIndex = cfgTmp[0x0A2];
+                cboxScanMode.SelectedIndex = cfgTmp[0x0A3];
+                cboxScanReturn.SelectedIndex = cfgTmp[0x0A4];
+                cboxScanDwell.SelectedIndex = cfgTmp[0x0A5];
                 tempLong = cfgTmp[0x0A7];
                 tempLong = tempLong << 8;
                 tempLong = tempLong + cfgTmp[0x0A6];
@@ -290,21 +290,21 @@ namespace DM550_NOLCD
                 tempLong = tempLong + cfgTmp[0x0A8];
                 cboxRSSIDet.SelectedIndex = tempLong;
 
-                cboxFS1S.SelectedIndex = (int)cfgTmp[0x0AA];
-                cboxFS1L.SelectedIndex = (int)cfgTmp[0x0AB];
-                cboxFS2S.SelectedIndex = (int)cfgTmp[0x0AC];
-                cboxFS2L.SelectedIndex = (int)cfgTmp[0x0AD];
+                cboxFS1S.SelectedIndex = cfgTmp[0x0AA];
+                cboxFS1L.SelectedIndex = cfgTmp[0x0AB];
+                cboxFS2S.SelectedIndex = cfgTmp[0x0AC];
+                cboxFS2L.SelectedIndex = cfgTmp[0x0AD];
 
-                cboxKey0.SelectedIndex = (int)cfgTmp[0x0B0];
-                cboxKey1.SelectedIndex = (int)cfgTmp[0x0B1];
-                cboxKey2.SelectedIndex = (int)cfgTmp[0x0B2];
-                cboxKey3.SelectedIndex = (int)cfgTmp[0x0B3];
-                cboxKey4.SelectedIndex = (int)cfgTmp[0x0B4];
-                cboxKey5.SelectedIndex = (int)cfgTmp[0x0B5];
-                cboxKey6.SelectedIndex = (int)cfgTmp[0x0B6];
-                cboxKey7.SelectedIndex = (int)cfgTmp[0x0B7];
-                cboxKey8.SelectedIndex = (int)cfgTmp[0x0B8];
-                cboxKey9.SelectedIndex = (int)cfgTmp[0x0B9];
+                cboxKey0.SelectedIndex = cfgTmp[0x0B0];
+                cboxKey1.SelectedIndex = cfgTmp[0x0B1];
+                cboxKey2.SelectedIndex = cfgTmp[0x0B2];
+                cboxKey3.SelectedIndex = cfgTmp[0x0B3];
+                cboxKey4.SelectedIndex = cfgTmp[0x0B4];
+                cboxKey5.SelectedIndex = cfgTmp[0x0B5];
+                cboxKey6.SelectedIndex = cfgTmp[0x0B6];
+                cboxKey7.SelectedIndex = cfgTmp[0x0B7];
+                cboxKey8.SelectedIndex = cfgTmp[0x0B8];
+                cboxKey9.SelectedIndex = cfgTmp[0x0B9];
 
                 if (cfgTmp[0x0E8] == 0)
                     chboxSPTT.CheckState = CheckState.Unchecked;
@@ -314,7 +314,7 @@ namespace DM550_NOLCD
                 // only has two entries and a larger index would throw.
                 if (cfgTmp[0x0EA] > 1)
                     cfgTmp[0x0EA] = 0;
-                cbox6or8.SelectedIndex = (int)cfgTmp[0x0EA];
+                cbox6or8.SelectedIndex = cfgTmp[0x0EA];
                 if (cfgTmp[0x0EB] > 1)
                     cfgTmp[0x0EB] = 0;
 
@@ -325,12 +325,12 @@ namespace DM550_NOLCD
                 numSQ.Value = cfgTmp[0x102];
                 numTXMIC.Value = cfgTmp[0x105];
                 numRXSPK.Value = cfgTmp[0x106];
-                cboxTXStartBeep.SelectedIndex = (int)cfgTmp[0x10B];
-                cboxRogerBeep.SelectedIndex = (int)cfgTmp[0x10C];
-                cboxVOX.SelectedIndex = (int)cfgTmp[0x10D];
+                cboxTXStartBeep.SelectedIndex = cfgTmp[0x10B];
+                cboxRogerBeep.SelectedIndex = cfgTmp[0x10C];
+                cboxVOX.SelectedIndex = cfgTmp[0x10D];
                 numVOXTH.Value = cfgTmp[0x10E];
-                cboxVOXDelay.SelectedIndex = (int)cfgTmp[0x10F];
-                cboxDetectRange.SelectedIndex = (int)cfgTmp[0x110];
+                cboxVOXDelay.SelectedIndex = cfgTmp[0x10F];
+                cboxDetectRange.SelectedIndex = cfgTmp[0x110];
 
                 tempLong = cfgTmp[0x112];
                 tempLong = tempLong << 8;
@@ -345,16 +345,16 @@ namespace DM550_NOLCD
                 #endregion
 
                 #region AddressOFFSET 0x010E500 Setting
-                cboxSendDelay.SelectedIndex = (int)cfgTmp[0x200];
-                cboxSendDuration.SelectedIndex = (int)cfgTmp[0x201];
-                cboxSendInterval.SelectedIndex = (int)cfgTmp[0x202];
-                cboxSendMode.SelectedIndex = (int)cfgTmp[0x203];
-                cboxSendSelect.SelectedIndex = (int)cfgTmp[0x204];
-                cboxDTMFDis.SelectedIndex = (int)cfgTmp[0x205];
+                cboxSendDelay.SelectedIndex = cfgTmp[0x200];
+                cboxSendDuration.SelectedIndex = cfgTmp[0x201];
+                cboxSendInterval.SelectedIndex = cfgTmp[0x202];
+                cboxSendMode.SelectedIndex = cfgTmp[0x203];
+                cboxSendSelect.SelectedIndex = cfgTmp[0x204];
+                cboxDTMFDis.SelectedIndex = cfgTmp[0x205];
                 numDTMFGain.Value = cfgTmp[0x206];
                 numDecodeTH.Value = cfgTmp[0x207];
-                cboxRemote.SelectedIndex = (int)cfgTmp[0x208];
-                cboxCalTime.SelectedIndex = (int)cfgTmp[0x209];
+                cboxRemote.SelectedIndex = cfgTmp[0x208];
+                cboxCalTime.SelectedIndex = cfgTmp[0x209];
                 // This runs over exactly 20 entries, so listDTMF must already have 20 rows with a
                 // column 3.
                 for (i = 0; i < 20; i++)
@@ -379,11 +379,11 @@ namespace DM550_NOLCD
                 #endregion
 
                 #region FM设置
-                cboxFMMode.SelectedIndex = (int)fmTmp[0];
-                cboxFMStandby.SelectedIndex = (int)fmTmp[1];
-                cboxFMArea.SelectedIndex = (int)fmTmp[2];
-                cboxFMCH.SelectedIndex = (int)fmTmp[3];
-                cboxFMScan.SelectedIndex = (int)fmTmp[4];
+                cboxFMMode.SelectedIndex = fmTmp[0];
+                cboxFMStandby.SelectedIndex = fmTmp[1];
+                cboxFMArea.SelectedIndex = fmTmp[2];
+                cboxFMCH.SelectedIndex = fmTmp[3];
+                cboxFMScan.SelectedIndex = fmTmp[4];
                 for (int p = 0; p < 16; p++)
                 {
                     // The FM area holds 16 stations of 48 bytes each, starting after the five
@@ -653,9 +653,8 @@ namespace DM550_NOLCD
             bufCFG[0x0BD] = 0;
             bufCFG[0x0BE] = 0;
             // This field is always written as zero.
-            tempLong = 0;
-            bufCFG[0x0BF] = (byte)(tempLong & 0xff);
-            bufCFG[0x0C0] = (byte)(tempLong >> 8);
+            bufCFG[0x0BF] = 0;
+            bufCFG[0x0C0] = 0;
 
             if (chboxSPTT.CheckState == CheckState.Checked)
                 bufCFG[0x0E8] = 0x01;
@@ -678,29 +677,26 @@ namespace DM550_NOLCD
             tempLong = cboxRelayDelay.SelectedIndex;
             bufCFG[0x111] = (byte)(tempLong & 0xff);
             bufCFG[0x112] = (byte)(tempLong >> 8);
-            bufCFG[0x113] = (byte)0;
+            bufCFG[0x113] = 0;
             bufCFG[0x114] = (byte)numGlitch.Value;
 
             // This block of fields is always written with constant values and has no form
             // controls.
-            tempLong = (0);
-            bufCFG[0x180] = (byte)(tempLong & 0xff);
-            bufCFG[0x181] = (byte)((tempLong >> 8) & 0xff);
-            bufCFG[0x182] = (byte)((tempLong >> 16) & 0xff);
-            bufCFG[0x183] = (byte)((tempLong >> 24) & 0xff);
-            bufCFG[0x184] = (byte)0;
-            bufCFG[0x187] = (byte)12; //0xC
-            bufCFG[0x188] = (byte)14; //0x0E
-            bufCFG[0x18D] = (byte)0;
-            bufCFG[0x18E] = (byte)0;
-            tempLong = (0);
-            bufCFG[0x18F] = (byte)(tempLong & 0xff);
-            bufCFG[0x190] = (byte)(tempLong >> 8);
-            tempLong = (0);
-            bufCFG[0x191] = (byte)(tempLong & 0xff);
-            bufCFG[0x192] = (byte)(tempLong >> 8);
-            bufCFG[0x193] = (byte)4;
-            bufCFG[0x194] = (byte)0;
+            bufCFG[0x180] = 0;
+            bufCFG[0x181] = 0;
+            bufCFG[0x182] = 0;
+            bufCFG[0x183] = 0;
+            bufCFG[0x184] = 0;
+            bufCFG[0x187] = 12; //0xC
+            bufCFG[0x188] = 14; //0x0E
+            bufCFG[0x18D] = 0;
+            bufCFG[0x18E] = 0;
+            bufCFG[0x18F] = 0;
+            bufCFG[0x190] = 0;
+            bufCFG[0x191] = 0;
+            bufCFG[0x192] = 0;
+            bufCFG[0x193] = 4;
+            bufCFG[0x194] = 0;
 
             #endregion
 
